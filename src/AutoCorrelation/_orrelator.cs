@@ -50,8 +50,8 @@ namespace AutoCorrelation
 
 			var breaking = Step * Math.Tan(Angle * Math.PI / 180);
 
-			var beginTop = scenario.Section.Surfaces![0].Points!.First();
-			var beginBottom = scenario.Section.Surfaces![1].Points!.First();
+			var beginTop = scenario.Section.Surfaces![0].Points!.Last();
+			var beginBottom = scenario.Section.Surfaces![1].Points!.Last();
 			var nextPointTop = new Point(beginTop.X + Step, beginTop.Y - breaking / 2);
 			var nextPointBottom = new Point(beginBottom.X + Step, beginBottom.Y - breaking / 2);
 			

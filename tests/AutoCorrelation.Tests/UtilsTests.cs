@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using AutoCorrelation.Utils;
 using Xunit;
@@ -7,6 +8,20 @@ namespace AutoCorrelation.Tests
 {
 	public class UtilsTests
 	{
+		[Fact]
+		public void ReadTakesDotAndCommaDecimals()
+		{
+			var path = Path.GetTempFileName();
+			File.WriteAllLines(path, new[] { "1.5 2.25 -3", "4,5 5,75 6" });
+
+			var table = CsvReader.read(path, new[] { "a", "b", "c" });
+			File.Delete(path);
+
+			Assert.Equal(new[] { 1.5, 4.5 }, table["a"]);
+			Assert.Equal(new[] { 2.25, 5.75 }, table["b"]);
+			Assert.Equal(new double[] { -3, 6 }, table["c"]);
+		}
+
 		[Fact]
 		public void FilterTableKeepsTheRowsWhoseColumnIsWithinBounds()
 		{

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace AutoCorrelation.Utils
@@ -17,12 +18,12 @@ namespace AutoCorrelation.Utils
                     Dict[name] = new List<double>();
                 }
                 string line;
-                while((line = sr.ReadLine()?.Replace(".", ",")) != null)
+                while((line = sr.ReadLine()?.Replace(",", ".")) != null)
                 {
                     string[] values = line.Split(' ');
                     foreach(var (name, value) in _names.Zip(values, (name, value) => (name, value)))
                     {
-                        Dict[name].Add(Convert.ToDouble(value));
+                        Dict[name].Add(Convert.ToDouble(value, CultureInfo.InvariantCulture));
                     }
                 }
                 sr.Close();

@@ -75,20 +75,21 @@ namespace GeosteeringOffice.Autocorrelation.Api
 		// value at its place in the layer, the offset curve's first point standing at the top and its last at the bottom.
 		public Curve Calculate(Section section, Trajectory trajectory, Curve offset)
 		{
-			var top = section.Surfaces[0].Points;
-			var bottom = section.Surfaces[1].Points;
+			var top = section.Surfaces[0].Points.Select(p => (p.X, p.Y)).ToList();
+			var bottom = section.Surfaces[1].Points.Select(p => (p.X, p.Y)).ToList();
+			var log = offset.Points.Select(p => (p.Position, p.Value)).ToList();
 			var minX = System.Math.Max(top.Min(p => p.X), bottom.Min(p => p.X));
 			var maxX = System.Math.Min(top.Max(p => p.X), bottom.Max(p => p.X));
-			var first = offset.Points.First().Position;
-			var last = offset.Points.Last().Position;
+			var first = log[0].Position;
+			var last = log[^1].Position;
 			var curve = new Curve { Points = new List<CurvePoint>() };
 			foreach (var point in trajectory.Points.Where(p => minX <= p.SectionPoint.X && p.SectionPoint.X <= maxX))
 			{
 				var x = point.SectionPoint.X;
-				var topY = Interpolate(top.Select(p => (p.X, p.Y)).ToList(), x);
-				var bottomY = Interpolate(bottom.Select(p => (p.X, p.Y)).ToList(), x);
+				var topY = Interpolate(top, x);
+				var bottomY = Interpolate(bottom, x);
 				var r = (point.SectionPoint.Y - topY) / (bottomY - topY);
-				var value = Interpolate(offset.Points.Select(p => (p.Position, p.Value)).ToList(), first + r * (last - first));
+				var value = Interpolate(log, first + r * (last - first));
 				curve.Points.Add(new CurvePoint { Position = point.Md, Value = value });
 			}
 			return curve;

@@ -163,6 +163,7 @@ namespace AutoCorrelation
 					scenario.Section.Surfaces[1].Points!.Add(bestSection.Surfaces[1].Points.Last());
 					scenario.BeginMd = scenario.EndMd;
 				}
+				else break;
 
 				scenario.EndMd = scenario.BeginMd + Step;
 				scenario.EndMd = scenario.EndMd < endPoint ? scenario.EndMd : endPoint;

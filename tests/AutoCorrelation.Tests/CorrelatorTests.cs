@@ -74,6 +74,18 @@ namespace AutoCorrelation.Tests
 		}
 
 		[Fact]
+		public async Task RunStopsWhereAWindowHasNoSynthetic()
+		{
+			var scenario = MakeScenario(FlatSection(100));
+			scenario.Trajectory.Points = scenario.Trajectory.Points.Where(p => p.SectionPoint.X <= 40 || p.SectionPoint.X == 100).ToList();
+
+			await Task.Run(() => new Сorrelator().Run(scenario)).WaitAsync(TimeSpan.FromSeconds(30));
+
+			Assert.Equal(new[] { 9.5, 49.5 }, scenario.Section.Surfaces[0].Points.Select(p => p.X));
+			Assert.Null(scenario.EndMd);
+		}
+
+		[Fact]
 		public void RunLeavesTheSectionWhenTheTopNeverCrossesTheWell()
 		{
 			var scenario = MakeScenario(FlatSection(200));

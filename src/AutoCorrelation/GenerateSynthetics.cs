@@ -21,7 +21,7 @@ namespace AutoCorrelation
 		public IEnumerable<SyntheticSection> Generate(Scenario scenario)
 		{
 			var sections = new List<SyntheticSection>();
-			Synthetic synthethics = new();
+			Synthetic synthetics = new();
 			
 			var topX = (FirstPointTopX + FirstPointBottomX) / 2;
 			var bottomX = (SecondPointTopX + SecondPointBottomX) / 2;
@@ -46,7 +46,7 @@ namespace AutoCorrelation
 
 			for (int i = 0; i < SyntheticCountOnStep; i++)
 			{
-				var syntheticCurve = synthethics.Calculate(section, scenario.Trajectory!, scenario.Properties![0].Offset);
+				var syntheticCurve = synthetics.Calculate(section, scenario.Trajectory!, scenario.Properties![0].Offset);
 				
 				if (syntheticCurve.Points!.Select(p => p.Value).Any())
 				{

@@ -46,7 +46,7 @@ namespace AutoCorrelation
 		public IEnumerable<SyntheticSection> GenerateSynthetics(Scenario scenario)
 		{
 			var sections = new List<SyntheticSection>();
-			Synthetic synthethics = new();
+			Synthetic synthetics = new();
 
 			var breaking = Step * Math.Tan(Angle * Math.PI / 180);
 
@@ -66,7 +66,7 @@ namespace AutoCorrelation
 
 			for (int i = 0; i < SyntheticCountOnStep; i++)
 			{
-				var syntheticCurve = synthethics.Calculate(section, scenario.Trajectory!, scenario.Properties![0].Offset);
+				var syntheticCurve = synthetics.Calculate(section, scenario.Trajectory!, scenario.Properties![0].Offset);
 				if (syntheticCurve.Points!.Select(p => p.Value).Any())
 				{
 					sections.Add(new SyntheticSection(section, syntheticCurve));
@@ -90,7 +90,7 @@ namespace AutoCorrelation
 
 		}
 
-		private Section Geostiring(Scenario mainScenario)
+		private Section Geosteering(Scenario mainScenario)
 		{
 			var distCalculation = GetMetric(Metric);
 			var bestMetric = GetBestByMetric(Metric);
@@ -113,13 +113,13 @@ namespace AutoCorrelation
 			var realCurveGis = scenario.Properties![0].Real!.Points!
 				.Where(p => startByMd <= p.Position && p.Position < endByMd)!.Select(p => p.Value);
 
-			var synthhetics = GenerateSynthetics(scenario).ToArray();
-			if (synthhetics.Length == 0) return null;
+			var synthetics = GenerateSynthetics(scenario).ToArray();
+			if (synthetics.Length == 0) return null;
 			
 
-			var distance = synthhetics.Select(s =>
+			var distance = synthetics.Select(s =>
 				distCalculation(s.Curve.Points!.Select(p => p.Value), realCurveGis)).ToList();
-			return synthhetics[bestMetric(distance)].Section;
+			return synthetics[bestMetric(distance)].Section;
 		}
 
 		private static Point? GetStartPoint(Scenario scenario)
@@ -157,7 +157,7 @@ namespace AutoCorrelation
 			while (scenario.EndMd <= endPoint && scenario.EndMd != scenario.BeginMd)
 			{
 				Debug.WriteLine(scenario.EndMd);
-				if (Geostiring(scenario) is Section bestSection)
+				if (Geosteering(scenario) is Section bestSection)
 				{
 					scenario.Section.Surfaces[0].Points!.Add(bestSection.Surfaces![0].Points.Last());
 					scenario.Section.Surfaces[1].Points!.Add(bestSection.Surfaces[1].Points.Last());

@@ -23,11 +23,11 @@ namespace AutoCorrelation
 			var sections = new List<SyntheticSection>();
 			Synthetic synthetics = new();
 			
-			var topX = (FirstPointTopX + FirstPointBottomX) / 2;
-			var bottomX = (SecondPointTopX + SecondPointBottomX) / 2;
-			var topY = (FirstPointTopY + FirstPointBottomY) / 2;
-			var bottomY = (SecondPointTopY + SecondPointBottomY) / 2;
-			var hypothenuse = Math.Sqrt(Math.Pow(topX - bottomX, 2) + Math.Pow(topY - bottomY, 2));
+			var firstMiddleX = (FirstPointTopX + FirstPointBottomX) / 2;
+			var secondMiddleX = (SecondPointTopX + SecondPointBottomX) / 2;
+			var firstMiddleY = (FirstPointTopY + FirstPointBottomY) / 2;
+			var secondMiddleY = (SecondPointTopY + SecondPointBottomY) / 2;
+			var hypothenuse = Math.Sqrt(Math.Pow(firstMiddleX - secondMiddleX, 2) + Math.Pow(firstMiddleY - secondMiddleY, 2));
 			var breaking = hypothenuse * Math.Tan(Angle * Math.PI / 180);
 			
 			var firstPointTop = new Point (FirstPointTopX, FirstPointTopY);

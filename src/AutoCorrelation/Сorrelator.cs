@@ -128,8 +128,7 @@ namespace AutoCorrelation
 				.Where(p => !double.IsNaN(p.X) & !double.IsNaN(p.Y)).Select(p => (p.X, p.Y));
 			var trajectory = scenario.Trajectory!.Points!.Where(p => !double.IsNaN(p.SectionPoint.X) & !double.IsNaN(p.SectionPoint.Y))
 				.Select(p => (x: p.SectionPoint!.X, y: p.SectionPoint!.Y));
-			var point = (Line.Intersection(firstSurface, trajectory));
-			return point is null ? (Point?) null : (Point?) point;
+			return Line.Intersection(firstSurface, trajectory);
 		}
 
 		private static double GetSeams(Surface surface1, Surface surface2)

@@ -143,7 +143,6 @@ namespace AutoCorrelation
 			Debug.WriteLine("start");
 			var vector = GetStartPoint(scenario);
 			if (vector is null) Debug.WriteLine("exit");
-			vector = GetStartPoint(scenario);
 			if (vector is null) return;
 
 			var startPoint = vector.Value;

@@ -1,12 +1,6 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Diagnostics;
 using GeosteeringOffice.Autocorrelation.Api;
-using System;
-using System.Runtime.CompilerServices;
-using Accord.Math;
-using Accord.Math.Optimization.Losses;
-using NDtw;
 
 namespace AutoCorrelation
 {

@@ -130,7 +130,7 @@ namespace AutoCorrelation
 			return Line.Intersection(firstSurface, trajectory);
 		}
 
-		private static double GetSeams(Surface surface1, Surface surface2)
+		private static double GetThickness(Surface surface1, Surface surface2)
 		{
 			var firstSurface = surface1.Points.Where(p => !double.IsNaN(p.X) & !double.IsNaN(p.Y)).Select(p => p.Y);
 			var secondSurface = surface2.Points.Where(p => !double.IsNaN(p.X) & !double.IsNaN(p.Y)).Select(p => p.Y);
@@ -146,11 +146,11 @@ namespace AutoCorrelation
 
 			var startPoint = vector.Value;
 			var endPoint = scenario.Trajectory!.Points.Max(p => p.SectionPoint.X);
-			var seams = GetSeams(scenario.Section.Surfaces![0], scenario.Section.Surfaces![1]);
+			var thickness = GetThickness(scenario.Section.Surfaces![0], scenario.Section.Surfaces![1]);
 			scenario.BeginMd = startPoint.X;
 			scenario.EndMd = startPoint.X + Step;
 			scenario.Section.Surfaces![0].Points = new List<Point> { startPoint };
-			scenario.Section.Surfaces![1].Points = new List<Point> { new (startPoint.X, startPoint.Y + seams) };
+			scenario.Section.Surfaces![1].Points = new List<Point> { new (startPoint.X, startPoint.Y + thickness) };
 			while (scenario.EndMd <= endPoint && scenario.EndMd != scenario.BeginMd)
 			{
 				Debug.WriteLine(scenario.EndMd);
